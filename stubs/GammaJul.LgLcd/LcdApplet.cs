@@ -71,7 +71,7 @@ namespace GammaJul.LgLcd {
         /// </summary>
         internal void Attach(bool attached) {
             if (!attached) window.Device?.Dispose();
-            Raise(attached ? DeviceArrival : DeviceRemoval, new LcdDeviceTypeEventArgs(LcdDeviceType.Monochrome));
+            Raise(attached ? DeviceArrival : DeviceRemoval, this, new LcdDeviceTypeEventArgs(LcdDeviceType.Monochrome));
         }
 
         /// <summary>
@@ -93,8 +93,6 @@ namespace GammaJul.LgLcd {
         internal static void Raise<T>(EventHandler<T> handler, object sender, T e) => new Thread(() => handler?.Invoke(sender, e)) { IsBackground = true }.Start();
 
         private void Raise(EventHandler handler, EventArgs e) => Raise((sender, args) => handler?.Invoke(sender, args), this, e);
-
-        private void Raise(EventHandler<LcdDeviceTypeEventArgs> handler, LcdDeviceTypeEventArgs e) => Raise(handler, this, e);
 
     }
 
