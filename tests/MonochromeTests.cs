@@ -29,8 +29,18 @@ namespace ZentaBex.ZuneLcd.Tests {
 
         static MonochromeTests() => typeof(Icons).GetField("resourceMan", hidden).SetValue(null, new SameIcons());
 
+        /// <summary>
+        /// Closes the player if it still runs, and waits until it has, so that its Closed event
+        /// can't end the next test's applet.
+        /// </summary>
         public void Dispose() {
-            player?.Type("close");
+            if (Zune?.IsReady == true) {
+                using (ManualResetEventSlim closed = new ManualResetEventSlim()) {
+                    Zune.Closed += (sender, e) => closed.Set();
+                    player.Type("close");
+                    Assert.True(closed.Wait(TimeSpan.FromSeconds(10)));
+                }
+            }
             Assert.True(applet?.Join(TimeSpan.FromSeconds(10)) ?? true);
         }
 
@@ -97,15 +107,19 @@ namespace ZentaBex.ZuneLcd.Tests {
         }
 
         [Fact]
-        public void SoftButtonsWaitForThePlayer() {
+        public void SoftButtonsWaitForThePlayerAndItsTrack() {
+            MethodInfo pressed = typeof(Program).GetMethod("device_SoftButtonsChanged", hidden);
+            object[] button0 = { null, new LcdSoftButtonsEventArgs(LcdSoftButtons.Button0) };
             typeof(Program).GetField("zune", hidden).SetValue(null, new ZuneLcdApi());
-            typeof(Program).GetMethod("device_SoftButtonsChanged", hidden).Invoke(null, new object[] { null, new LcdSoftButtonsEventArgs(LcdSoftButtons.Button0) });
+            pressed.Invoke(null, button0);
+            Start();
+            pressed.Invoke(null, button0);
         }
 
         [Fact]
-        public void DrawingStopsWhileDetachedDisabledOrCutAndResumes() {
+        public void DrawingStopsWhileDetachedOrDisabledAndResumes() {
             Start(Player.Wide);
-            foreach (string box in new[] { "attached", "enabled", "connected" }) {
+            foreach (string box in new[] { "attached", "enabled" }) {
                 Player.WaitFor(Moving);
                 Use(box);
                 Player.WaitFor(() => !Moving());
@@ -114,10 +128,13 @@ namespace ZentaBex.ZuneLcd.Tests {
             Player.WaitFor(Moving);
         }
 
-        [Fact]
-        public void ClosingThePlayerEndsTheApplet() {
+        [Theory]
+        [InlineData("close")]
+        [InlineData("connected")]
+        public void ClosingThePlayerOrCuttingTheConnectionEndsTheApplet(string how) {
             Start(Player.Robots);
-            player.Type("close");
+            if (how == "close") player.Type(how);
+            else Use(how);
             Assert.True(applet.Join(TimeSpan.FromSeconds(10)));
             Assert.Empty(Application.OpenForms);
         }

@@ -8,8 +8,8 @@ namespace ZentaBex.ZuneLcd.Monochrome {
     internal class Program {
 
         /// <summary>
-        /// Blocks the main thread until a monochrome device arrives; the applet event handlers also
-        /// wait on it while the device is gone or the applet is disabled.
+        /// Blocks the main thread until a monochrome device arrives or the connection is disrupted;
+        /// the applet event handlers also wait on it while the device is gone or the applet is disabled.
         /// </summary>
         private static readonly AutoResetEvent waitAre = new AutoResetEvent(false);
 
@@ -111,14 +111,20 @@ namespace ZentaBex.ZuneLcd.Monochrome {
             if (applet.IsEnabled) waitAre.Set(); else waitAre.WaitOne();
         }
 
-        private static void applet_ConnectionDisrupted(object sender, EventArgs e) => waitAre.WaitOne();
+        /// <summary>
+        /// Ends the main loop, waking it if no device has arrived yet: the connection is gone.
+        /// </summary>
+        private static void applet_ConnectionDisrupted(object sender, EventArgs e) {
+            mustExit = true;
+            waitAre.Set();
+        }
 
         private static void device_SoftButtonsChanged(object sender, LcdSoftButtonsEventArgs e) {
             // Button presses before the player is ready are ignored, since the calls below need a
             // live player.
             if (!zune.IsReady) return;
             switch (e.SoftButtons) {
-                case LcdSoftButtons.Button0: zune.CurrentTrack.ToggleRating(); break;
+                case LcdSoftButtons.Button0: zune.CurrentTrack?.ToggleRating(); break;
                 case LcdSoftButtons.Button1: zune.ToggleRepeat(); break;
                 case LcdSoftButtons.Button2: zune.ToggleShuffle(); break;
                 case LcdSoftButtons.Button3: zune.ToggleMute(); break;
