@@ -22,8 +22,7 @@ namespace ZentaBex.ZuneLcd.Monochrome {
         [MTAThread]
         internal static void Main() {
 
-            LcdApplet applet = null;
-            applet = new LcdApplet("Zune LCD (Monochrome)", LcdAppletCapabilities.Monochrome, false);
+            LcdApplet applet = new LcdApplet("Zune LCD (Monochrome)", LcdAppletCapabilities.Monochrome, false);
             applet.DeviceArrival += new EventHandler<LcdDeviceTypeEventArgs>(applet_DeviceArrival);
             applet.DeviceRemoval += new EventHandler<LcdDeviceTypeEventArgs>(applet_DeviceRemoval);
             applet.IsEnabledChanged += new EventHandler(applet_IsEnabledChanged);
