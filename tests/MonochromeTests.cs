@@ -145,7 +145,8 @@ namespace ZentaBex.ZuneLcd.Tests {
         private static PictureBox Screen => Window.Controls[0].Controls.OfType<PictureBox>().Single();
 
         /// <summary>
-        /// Runs Program.Main with the playlist until the player is ready with its first track.
+        /// Runs Program.Main with the playlist until the player is ready with its first track and the
+        /// emulator shows a frame.
         /// </summary>
         private void Start(params string[] playlist) {
             player = new Player(playlist);
@@ -153,7 +154,7 @@ namespace ZentaBex.ZuneLcd.Tests {
             typeof(Program).GetField("mustExit", hidden).SetValue(null, false);
             applet = new Thread(Program.Main);
             applet.Start();
-            Player.WaitFor(() => Zune?.IsReady == true && (playlist.Length == 0 || Zune.CurrentTrack != null));
+            Player.WaitFor(() => Zune?.IsReady == true && (playlist.Length == 0 || Zune.CurrentTrack != null) && Screen.Image != null);
         }
 
         private static Icon IconOf(string field) => ((LcdGdiIcon) typeof(MainPage).GetField(field, hidden).GetValue(Page)).Icon;
